@@ -1,0 +1,13 @@
+namespace RalraRia.Logger
+{
+    /// <summary>
+    /// Log severity, ordered from most to least verbose.
+    /// </summary>
+    public enum LogLevel
+    {
+        Debug,
+        Info,
+        Warning
+
+    }
+}

@@ -20,11 +20,12 @@ namespace ClipperTests
 
         /// <summary>
         /// What the program does on WM_DRAWCLIPBOARD: the text is on the clipboard, then the
-        /// manager is told.
+        /// manager is told. (Mono's own Clipboard.SetText is not used: once it has stored a
+        /// string, Mono no longer reads what other programs put on the X clipboard.)
         /// </summary>
         private static bool Copy(string text)
         {
-            Clipboard.SetText(text);
+            ManagerFacade.ClipboardManager.SetClipboardText(text, false);
             return ManagerFacade.ClipboardManager.HandleClipboardUpdated();
         }
 

@@ -11,13 +11,21 @@ namespace ClipboardManager
         private static Manager _manager;
 
         /// <summary>
-        /// Runs on first use of any member, building and initializing all managers, which loads the
-        /// saved state of every serializable one.
+        /// Built and initialized on first use of a manager, which loads the saved state of every
+        /// serializable one. Setting ErrorNotificationHandler does not start it, so the program can
+        /// set the handler before a load error is reported.
         /// </summary>
-        static ManagerFacade()
+        private static Manager Instance
         {
-            _manager = new Manager();
-            _manager.Initialize();
+            get
+            {
+                if (_manager == null)
+                {
+                    _manager = new Manager();
+                    _manager.Initialize();
+                }
+                return _manager;
+            }
         }
 
         /// <summary>
@@ -25,7 +33,7 @@ namespace ClipboardManager
         /// </summary>
         public static IClipboardManager ClipboardManager
         {
-            get { return _manager.GetInstance<IClipboardManager>(); }
+            get { return Instance.GetInstance<IClipboardManager>(); }
         }
 
         /// <summary>
@@ -33,7 +41,7 @@ namespace ClipboardManager
         /// </summary>
         public static IQueueManager QueueManager
         {
-            get { return _manager.GetInstance<IQueueManager>(); }
+            get { return Instance.GetInstance<IQueueManager>(); }
         }
 
         /// <summary>
@@ -41,7 +49,7 @@ namespace ClipboardManager
         /// </summary>
         public static ISettingsManager SettingsManager
         {
-            get { return _manager.GetInstance<ISettingsManager>(); }
+            get { return Instance.GetInstance<ISettingsManager>(); }
         }
 
         /// <summary>
@@ -49,7 +57,7 @@ namespace ClipboardManager
         /// </summary>
         public static IKeyManager KeyManager
         {
-            get { return _manager.GetInstance<IKeyManager>(); }
+            get { return Instance.GetInstance<IKeyManager>(); }
         }
 
         /// <summary>
@@ -57,7 +65,7 @@ namespace ClipboardManager
         /// </summary>
         public static IStatisticsManager StatisticsManager
         {
-            get { return _manager.GetInstance<IStatisticsManager>(); }
+            get { return Instance.GetInstance<IStatisticsManager>(); }
         }
 
         /// <summary>
@@ -77,7 +85,7 @@ namespace ClipboardManager
         {
             // Saves when SaveOnExit is set and closes every manager, after which the manager
             // getters throw.
-            _manager.CloseAll();
+            Instance.CloseAll();
         }
 
         /// <summary>

@@ -321,6 +321,8 @@ namespace ClipperTests
         [Fact]
         public void UnreadableQueueFileIsReportedAndLeavesAnEmptyQueue()
         {
+            Assert.Contains("queue will be reset", TestSetup.StartError);
+
             Copy(Unique("a")); Copy(Unique("b"));
             string path = Path.Combine(TestSetup.SaveFolder, "qm.sav");
             TestSetup.LastError = null;

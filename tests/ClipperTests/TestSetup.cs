@@ -13,11 +13,21 @@ namespace ClipperTests
 
         public static string LastError;
 
+        /// <summary>
+        /// The error reported while the managers loaded: the run starts with an unreadable queue
+        /// file, as the program may, with its handler set before anything loads.
+        /// </summary>
+        public static readonly string StartError;
+
         static TestSetup()
         {
-            Directory.CreateDirectory(ConfigHome);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", ConfigHome);
+            Directory.CreateDirectory(SaveFolder);
+            File.WriteAllText(Path.Combine(SaveFolder, "qm.sav"), "<Queue><QueueData><Item /></QueueData></Queue>");
+
             ManagerFacade.ErrorNotificationHandler = (ex, message) => LastError = message;
+            ManagerFacade.QueueManager.GetQueueData();
+            StartError = LastError;
         }
 
         public static string SaveFolder

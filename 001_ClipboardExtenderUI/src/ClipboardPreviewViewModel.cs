@@ -25,7 +25,7 @@ namespace ClipboardExtenderUI
             // Register for clipboard updates
             ClipboardManager.ClipboardUpdated += (s) => { this.UpdatedSelectedOrClipboard(s); };
             // Register for model updates
-            ModelMessenger.Register<int>(ModelMessages.SelectedQueueItemChanged, (i) => { SelectedQueueItem = i; UpdatedSelectedOrClipboard(null); });
+            ModelMessenger.Register<int>(ModelMessages.SelectedQueueIndexChanged, (i) => { SelectedQueueItem = i; UpdatedSelectedOrClipboard(null); });
 
             // Init commands
             ShowClipboardCommand = new GenericCommand((o) => { return true; }, (o) => { this.HandleShowClipboardCommand(); });
@@ -153,7 +153,7 @@ namespace ClipboardExtenderUI
         /// </summary>
         private void HandleShowClipboardCommand()
         {
-            ModelMessenger.SendMessage(ModelMessages.ShowMainWindowRequested);
+            ModelMessenger.SendMessage(ModelMessages.OpenMainWindow);
         }
 
         /// <summary>

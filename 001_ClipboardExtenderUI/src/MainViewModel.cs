@@ -33,14 +33,14 @@ namespace ClipboardExtenderUI
             SettingsManager.SettingsChanged += SettingsManager_SettingsChanged;
 
             KeySetupCommand = new GenericCommand((o) => true,
-                (o) => ModelMessenger.SendMessage(ModelMessages.KeySetupOpen));
+                (o) => ModelMessenger.SendMessage(ModelMessages.OpenKeySetup));
             OpenQuickViewCommand = new GenericCommand((o) => true,
-                (o) => ModelMessenger.SendMessage(ModelMessages.QuickViewOpen));
+                (o) => ModelMessenger.SendMessage(ModelMessages.OpenQuickView));
 
             ClearClipboardCommand = new GenericCommand((o) => true, (o) => ClipboardManager.ClearClipboard());
             // The command parameter must be non-null. Its text names the setting to toggle.
             CheckedMenuItemCommand = new GenericCommand((o) => true, (o) => HandleCheckedMenuItem(o.ToString()));
-            ExitMenuItemCommand = new GenericCommand((o) => true, (o) => ModelMessenger.SendMessage(ModelMessages.ExitApplication));
+            ExitMenuItemCommand = new GenericCommand((o) => true, (o) => ModelMessenger.SendMessage(ModelMessages.ExitMainWindow));
 
             ResetStatisticsCommand = new GenericCommand((o) => true, (o) =>
             {
@@ -52,8 +52,8 @@ namespace ClipboardExtenderUI
 
             TestCommand = new GenericCommand((o) => true, (o) => TestCommandCallback());
 
-            Messenger.Instance.Register(ModelMessages.KeySetupOpen, () => KeySetupWindow.ShowWindow());
-            Messenger.Instance.Register(ModelMessages.QuickViewOpen, () =>
+            Messenger.Instance.Register(ModelMessages.OpenKeySetup, () => KeySetupWindow.ShowWindow());
+            Messenger.Instance.Register(ModelMessages.OpenQuickView, () =>
             {
                 // Closes any quick view window already open before the new one registers its own
                 // close handler, so only the new window remains.
@@ -64,6 +64,7 @@ namespace ClipboardExtenderUI
             // Goes through the menu handler so the property change and the status refresh happen
             // as for a click.
             Messenger.Instance.Register(ModelMessages.ToggleSuspend, () => HandleCheckedMenuItem("Suspended"));
+            Messenger.Instance.Register(ModelMessages.ToggleLockHistory, () => HandleCheckedMenuItem("LockQueue"));
 
             ComputeStatus();
         }
@@ -181,6 +182,9 @@ namespace ClipboardExtenderUI
                 case "Suspended":
                     SettingsManager.Suspend = !SettingsManager.Suspend;
                     break;
+                case "LockQueue":
+                    SettingsManager.LockQueue = !SettingsManager.LockQueue;
+                    break;
                 case "AutoQueue":
                     SettingsManager.Mode = QueueMode.Auto;
                     // Auto and manual are exclusive, so the option that was not chosen is
@@ -282,8 +286,8 @@ namespace ClipboardExtenderUI
         /// </summary>
         private void ComputeStatus()
         {
-            _trayIcon.HandleSettingChange(TraySettingChangeType.Suspend, SettingsManager.Suspend);
-            _trayIcon.HandleSettingChange(TraySettingChangeType.LockQueue, SettingsManager.LockQueue);
+            _trayIcon.HandleSettingChange(TraySettingChangeType.Suspended, SettingsManager.Suspend);
+            _trayIcon.HandleSettingChange(TraySettingChangeType.LockHistory, SettingsManager.LockQueue);
                 
             if (Suspended)
             {

@@ -18,6 +18,9 @@ namespace ClipboardExtenderUIResource
         OpenQuickView,
         ToggleSuspend,
         ToggleLockHistory,
+        QuickViewClose,
+        ManualModeTriggered,
+        UpdateSelectedOrClipboardFromViewEnabled,
     }
 
     /// <summary>

@@ -1,5 +1,9 @@
 using ClipboardExtenderUIResource;
+using ClipboardManager;
+using System;
+using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace ClipboardExtenderUI
 {
@@ -13,6 +17,33 @@ namespace ClipboardExtenderUI
             InitializeComponent();
             // Lets the next quick view request close this window before a new one opens.
             Messenger.Instance.Register(ModelMessages.QuickViewClose, () => Close());
+
+            ManagerFacade.QueueManager.QueueUpdated += RefreshQueue;
+            Closed += (s, e) => ManagerFacade.QueueManager.QueueUpdated -= RefreshQueue;
+            RefreshQueue();
+            // The preview starts on the live clipboard.
+            Messenger.Instance.SendMessage(ModelMessages.SelectedQueueIndexChanged, -1);
+        }
+
+        /// <summary>
+        /// Lists the queue, each row its number and its trimmed text, and keeps the chosen row.
+        /// </summary>
+        private void RefreshQueue()
+        {
+            object selected = QueueList.SelectedValue;
+            QueueList.ItemsSource = ManagerFacade.QueueManager.GetQueueData()
+                .Select(q => new { q.Index, Number = q.Index + 1, Text = ManagerFacade.ClipboardManager.TrimContent(q.Content) })
+                .ToList();
+            QueueList.SelectedValue = selected;
+        }
+
+        /// <summary>
+        /// The preview shows the chosen queue item, or the live clipboard (-1) when none is chosen.
+        /// </summary>
+        private void QueueList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            int index = QueueList.SelectedValue is int ? (int)QueueList.SelectedValue : -1;
+            Messenger.Instance.SendMessage(ModelMessages.SelectedQueueIndexChanged, index);
         }
     }
 }

@@ -150,7 +150,7 @@ namespace RalraRia.BaseForm
 
         protected void ShowBallowTip(string title, string message, ToolTipIcon icon)
         {
-            _notifyIcon.ShowBalloonTip(5000, "Battery Level - LOW", message, icon);
+            _notifyIcon.ShowBalloonTip(5000, title, message, icon);
         }
 
         protected void StartIconBlinking()
@@ -181,6 +181,14 @@ namespace RalraRia.BaseForm
                 for (int i = 0; Interlocked.CompareExchange(ref _blinkSyncObject, -1, 0) != 0 && i < MAX_SLOTS; i++)
                 {
                     Thread.Sleep(1);
+                }
+
+                // A stop between the two ticks of a blink leaves the blank icon showing, so the
+                // saved icon is put back.
+                if (!_blinkOff)
+                {
+                    _notifyIcon.Icon = _lastIconBlick;
+                    _blinkOff = true;
                 }
 
                 // IsBlinking reports false from here on, and a new start builds a new timer.

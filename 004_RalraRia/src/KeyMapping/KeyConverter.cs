@@ -162,6 +162,12 @@ namespace RalraRia.KeyMapping {
                     return Keys.Delete;
             }
 
+            // The other names in the table, such as "F1" or "NumPad0", are looked up there.
+            Keys key;
+            if (NON_HELD_KEY_OPTIONS.TryGetValue(keyStr, out key)) {
+                return key;
+            }
+
             // Any other single character is taken as its character code. For example, "A" is 65,
             // which is Keys.A. Longer unknown strings give Keys.None.
             if (keyStr.Length == 1) {

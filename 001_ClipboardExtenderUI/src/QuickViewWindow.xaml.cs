@@ -1,6 +1,5 @@
 using ClipboardExtenderUIResource;
 using ClipboardManager;
-using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -18,8 +17,10 @@ namespace ClipboardExtenderUI
             // Lets the next quick view request close this window before a new one opens.
             Messenger.Instance.Register(ModelMessages.QuickViewClose, () => Close());
 
-            ManagerFacade.QueueManager.QueueUpdated += RefreshQueue;
-            Closed += (s, e) => ManagerFacade.QueueManager.QueueUpdated -= RefreshQueue;
+            // Held here: once Clipper exits, ManagerFacade hands out no managers.
+            IQueueManager queueManager = ManagerFacade.QueueManager;
+            queueManager.QueueUpdated += RefreshQueue;
+            Closed += (s, e) => queueManager.QueueUpdated -= RefreshQueue;
             RefreshQueue();
             // The preview starts on the live clipboard.
             Messenger.Instance.SendMessage(ModelMessages.SelectedQueueIndexChanged, -1);

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Interop;
 using ClipboardExtenderUIResource;
-using ClipboardManager;
 
 namespace ClipboardExtenderUI
 {
@@ -75,7 +74,7 @@ namespace ClipboardExtenderUI
         protected override void OnStateChanged(EventArgs e)
         {
             base.OnStateChanged(e);
-            if (WindowState == WindowState.Minimized && ManagerFacade.SettingsManager.MinimizeToTray)
+            if (WindowState == WindowState.Minimized && ViewModel.MinimizeToTray)
             {
                 Hide();
             }
@@ -93,7 +92,7 @@ namespace ClipboardExtenderUI
                 return;
             }
 
-            if (ManagerFacade.SettingsManager.CloseToTray)
+            if (ViewModel.CloseToTray)
             {
                 e.Cancel = true;
                 Hide();

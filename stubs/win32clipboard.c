@@ -12,6 +12,7 @@
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
+#include <unistd.h>
 
 #define CF_UNICODETEXT 13
 
@@ -41,14 +42,35 @@ int CloseClipboard(void)
     return 1;
 }
 
-/* Hands the text to xclip, which owns the X clipboard selection until another program takes it. */
+/* Whether the X clipboard now reads back as the given text. */
+static int x_clipboard_holds(const unsigned char *text, size_t length)
+{
+    FILE *xclip = popen("xclip -selection clipboard -o 2>/dev/null", "r");
+    if (xclip == NULL)
+        return 0;
+    size_t n = 0;
+    int c, same = 1;
+    while ((c = fgetc(xclip)) != EOF)
+        same = same && n < length && text[n++] == (unsigned char)c;
+    pclose(xclip);
+    return same && n == length;
+}
+
+/* Hands the text to xclip, which owns the X clipboard selection until another program takes it.
+ * xclip's background copy may take the selection after the call returns, so this waits (up to
+ * about two seconds) until the clipboard reads back as the text; else a later owner could lose
+ * it to that copy. */
 static int write_to_x_clipboard(const unsigned char *text, size_t length)
 {
     FILE *xclip = popen("xclip -selection clipboard -i >/dev/null 2>&1", "w");
     if (xclip == NULL)
         return 0;
     fwrite(text, 1, length, xclip);
-    return pclose(xclip) == 0;
+    if (pclose(xclip) != 0)
+        return 0;
+    for (int tries = 0; tries < 200 && !x_clipboard_holds(text, length); tries++)
+        usleep(10000);
+    return 1;
 }
 
 int EmptyClipboard(void)

@@ -326,12 +326,14 @@ namespace ClipperTests
             Copy(Unique("a")); Copy(Unique("b"));
             string path = Path.Combine(TestSetup.SaveFolder, "qm.sav");
             TestSetup.LastError = null;
-            File.WriteAllText(path, "<Queue><QueueData><Item Index=\"x\"><Content>bad</Content></Item></QueueData></Queue>");
+            File.WriteAllText(path, "<Queue><QueueData><Item Index=\"0\"><Content>good</Content></Item>"
+                + "<Item Index=\"x\"><Content>bad</Content></Item></QueueData><LockedItems><Item>2</Item></LockedItems></Queue>");
 
             Queue.DeSerialize();
 
             Assert.Contains("queue will be reset", TestSetup.LastError);
-            Assert.Null(Queue.GetClipboardTextFromQueue(0));
+            Assert.All(Queue.GetQueueData(), q => Assert.Null(q.Content));
+            Assert.DoesNotContain(Enumerable.Range(0, Settings.QueueSize), Queue.IsItemLocked);
         }
     }
 }

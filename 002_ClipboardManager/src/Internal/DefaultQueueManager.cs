@@ -275,6 +275,8 @@ namespace ClipboardManager.Internal
 			{
 				// Tell the facade to notify the user of the error / alert
 				ManagerFacade.NotifyError(err, "An error occurred loading the queue content.  The queue will be reset.");
+				InitializeQueue();
+				_lockedQueueItems = new List<int>();
 			}
 		}
 

@@ -12,9 +12,11 @@
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
+#include <string.h>
 #include <unistd.h>
 
 #define CF_UNICODETEXT 13
+#define GMEM_ZEROINIT 0x0040
 
 /* A global memory block: its size, then the bytes the handle points at. */
 typedef struct
@@ -80,12 +82,14 @@ int EmptyClipboard(void)
     return write_to_x_clipboard((const unsigned char *)"", 0);
 }
 
+/* As on Windows, the block's contents are undefined unless GMEM_ZEROINIT is given: here they are
+ * filled with a non-zero byte, so text left without its terminating null runs on. */
 void *GlobalAlloc(unsigned int flags, size_t bytes)
 {
-    (void)flags;
-    GlobalBlock *block = calloc(1, sizeof(GlobalBlock) + bytes);
+    GlobalBlock *block = malloc(sizeof(GlobalBlock) + bytes);
     if (block == NULL)
         return NULL;
+    memset(block->data, (flags & GMEM_ZEROINIT) ? 0 : 0xCD, bytes);
     block->size = bytes;
     return block->data;
 }

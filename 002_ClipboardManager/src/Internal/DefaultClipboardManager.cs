@@ -160,10 +160,11 @@ namespace ClipboardManager.Internal
             IntPtr hGlob = GlobalAlloc(GMEM_DDESHARE | GMEM_MOVEABLE, (UIntPtr)(ulong)(2 * (text.Length + 1)));
             IntPtr buffer = GlobalLock(hGlob);
 
-            // Only the characters are copied; the trailing null is not written here. An empty
-            // string copies nothing.
+            // The characters are copied, then the terminating null after them; an empty string
+            // gets only the null.
             if (text.Length > 0)
                 Marshal.Copy(text.ToCharArray(), 0, buffer, text.Length);
+            Marshal.WriteInt16(buffer, 2 * text.Length, 0);
 
             // finish it up, set clipboard data and release it
             GlobalUnlock(hGlob);

@@ -120,9 +120,8 @@ namespace ClipboardManager.Internal
 			// make sure the queue is initialized
 			if (_clipboardQueue == null)
 			{
-				// If the queue is created here it is empty, so the lookup below finds nothing and
-				// the text is not stored.
-				_clipboardQueue = new List<QueueData>(index + 1);
+				// The queue is built with its empty slots, so the lookup below finds the slot.
+				InitializeQueue();
 			}
 
 			// get the item from the queue

@@ -260,17 +260,18 @@ namespace ClipboardManager.Internal
 
 			if (keyMapping != null)
 			{
-				// The defaults are cleared only when the file holds a mapping, so actions absent
-				// from the file lose their default combo.
+				// The map is reset to the defaults only when the file holds a mapping, so actions
+				// absent from the file keep their default combo.
 				_keyMap.Clear();
+				LoadDefaults();
 
 				foreach (XElement itemEl in keyMapping.Elements("Item"))
 				{
 					var key = itemEl.Attribute("Key").Value;
 					var value = itemEl.Attribute("Value").Value;
 
-					// Add throws on a duplicate key name in the file, and that is not caught here.
-					_keyMap.Add(key, KeyCombo.FromString(value));
+					// A key name listed twice in the file takes its last value.
+					_keyMap[key] = KeyCombo.FromString(value);
 				}
 			}
 		}

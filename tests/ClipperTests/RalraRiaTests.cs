@@ -138,6 +138,10 @@ namespace ClipperTests
             {
             }
 
+            public TrayForm(string appName) : base(appName)
+            {
+            }
+
             public new string TrayText { get { return base.TrayText; } set { base.TrayText = value; } }
             public new Drawing.Icon TrayIcon { get { return base.TrayIcon; } }
             public new bool MinimizeOnClose { set { base.MinimizeOnClose = value; } }
@@ -172,6 +176,12 @@ namespace ClipperTests
                 form.ShowBallowTip("Tip Title", "tip text", ToolTipIcon.Info);
                 Form balloon = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "BalloonWindow");
                 Assert.Equal("Tip Title", balloon.GetType().GetProperty("Title").GetValue(balloon));
+            }
+
+            using (var form = new TrayForm("RalraRiaTrayName"))
+            {
+                form.TrayText = "named later";
+                Assert.Equal("named later", form.TrayText);
             }
         }
 

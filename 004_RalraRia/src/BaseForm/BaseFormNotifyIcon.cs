@@ -46,6 +46,8 @@ namespace RalraRia.BaseForm
 
         public BaseFormNotifyIcon(string appName)
         {
+            InitializeComponent();
+
             ApplicationName = appName;
             CommonInit();
         }

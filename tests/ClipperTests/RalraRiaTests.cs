@@ -198,6 +198,17 @@ namespace ClipperTests
                     Thread.Sleep(50);
                 }
                 Assert.NotSame(icon, form.TrayIcon);
+                Drawing.Icon blank = form.TrayIcon;
+                for (int i = 0; i < 40 && form.TrayIcon != icon; i++)
+                {
+                    Thread.Sleep(50);
+                }
+                for (int i = 0; i < 40 && form.TrayIcon == icon; i++)
+                {
+                    Thread.Sleep(50);
+                }
+                // The next blink shows the same blank icon, not a new one each time.
+                Assert.Same(blank, form.TrayIcon);
 
                 form.StopIconBlinking();
 

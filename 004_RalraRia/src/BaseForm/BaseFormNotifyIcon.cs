@@ -21,6 +21,7 @@ namespace RalraRia.BaseForm
         private System.Timers.Timer _blinkTimer;
         private bool _blinkOff = true;
         private Icon _lastIconBlick;
+        private Icon _blankIcon;
         private int _blinkSyncObject;
 
         /// <summary>
@@ -213,11 +214,18 @@ namespace RalraRia.BaseForm
                 try
                 {
                     // Ticks alternate. One saves the current icon and shows a blank 16x16 one, and
-                    // the next puts the saved icon back.
+                    // the next puts the saved icon back. The blank icon is made once and reused.
                     if (_blinkOff)
                     {
                         _lastIconBlick = _notifyIcon.Icon;
-                        _notifyIcon.Icon = Icon.FromHandle(new Bitmap(16, 16).GetHicon());
+                        if (_blankIcon == null)
+                        {
+                            using (Bitmap blank = new Bitmap(16, 16))
+                            {
+                                _blankIcon = Icon.FromHandle(blank.GetHicon());
+                            }
+                        }
+                        _notifyIcon.Icon = _blankIcon;
                     }
                     else
                     {

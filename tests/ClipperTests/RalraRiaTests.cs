@@ -132,6 +132,45 @@ namespace ClipperTests
             }
         }
 
+        private class SingleTool : EvdaLorToolBaseForm
+        {
+            public static readonly string Name = "RalraRiaSingle" + Guid.NewGuid().ToString("N");
+
+            public SingleTool(bool allowMultipleInstances) : base(new EvdaLorToolSettings<DefaultToolSettings>(ToolName("single")))
+            {
+                AllowMultipleInstances = allowMultipleInstances;
+            }
+
+            public override string ApplicationName { get { return Name; } }
+        }
+
+        [Fact]
+        public void ASecondCopyStartsOnlyWhenTheToolAllowsIt()
+        {
+            var first = new SingleTool(false);
+            try
+            {
+                first.Show();
+                Assert.ThrowsAny<Exception>(() =>
+                {
+                    using (var second = new SingleTool(false))
+                    {
+                        second.Show();
+                    }
+                });
+                using (var third = new SingleTool(true))
+                {
+                    third.Show();
+                    Assert.True(third.Visible);
+                }
+            }
+            finally
+            {
+                first.ExitTool();
+                first.Dispose();
+            }
+        }
+
         private class TrayForm : BaseFormNotifyIcon
         {
             public TrayForm(string appName, Drawing.Icon icon) : base(appName, icon, appName)

@@ -48,6 +48,7 @@ namespace RalraRia.Tools {
         private bool _starting;
         private bool _running;
         private bool _exiting;
+        private bool _instanceChecked;
         private int _appMenuSettingsMenuOverride = -1;
         private int _appMenuSettingsMenuIndexOverride = -1;
 
@@ -64,14 +65,6 @@ namespace RalraRia.Tools {
         public EvdaLorToolBaseForm(IToolSettings settingInterface) {
             //Load settings for tool.
             if (IsRunTime) {
-                // The instance check runs before any settings are loaded. A second copy throws
-                // here instead of opening a window.
-                if (!AllowMultipleInstances) {
-                    if (!IsOnlyInstanceRunning(ApplicationName)) {
-                        throw new Exception(ApplicationName + " is already running.");
-                    }
-                }
-                
                 if (settingInterface != null) {
                     _evdaLorToolSettings = settingInterface;
                 } else {
@@ -537,6 +530,23 @@ namespace RalraRia.Tools {
             }
             ApplicationClosed();
             base.OnFormClosed(e);
+        }
+
+        /// <summary>
+        /// The instance check runs when the window is first shown, once the derived tool's
+        /// constructor has set AllowMultipleInstances. A second copy throws here instead of
+        /// opening a window.
+        /// </summary>
+        protected override void SetVisibleCore(bool value) {
+            if (value && IsRunTime && !_instanceChecked) {
+                if (!AllowMultipleInstances) {
+                    if (!IsOnlyInstanceRunning(ApplicationName)) {
+                        throw new Exception(ApplicationName + " is already running.");
+                    }
+                }
+                _instanceChecked = true;
+            }
+            base.SetVisibleCore(value);
         }
 
         protected virtual void OnBeforeResize(CancelEventArgs ce) { }

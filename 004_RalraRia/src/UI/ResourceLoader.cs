@@ -119,8 +119,11 @@ namespace RalraRia.UI
 
             // The resource name is the properties path (namespace plus folder)
             // followed by the resource file name.
-            Stream s = assy.GetManifestResourceStream(PropertiesPath + "." + name);
-            return new Icon(s);
+            // The icon copies the data, so the stream is closed once it is built.
+            using (Stream s = assy.GetManifestResourceStream(PropertiesPath + "." + name))
+            {
+                return new Icon(s);
+            }
         }
     }
 }

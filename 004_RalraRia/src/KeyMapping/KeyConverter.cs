@@ -168,10 +168,10 @@ namespace RalraRia.KeyMapping {
                 return key;
             }
 
-            // Any other single character is taken as its character code. For example, "A" is 65,
-            // which is Keys.A. Longer unknown strings give Keys.None.
+            // Any other single character is taken as its upper-case character code. For example,
+            // "a" is 65, which is Keys.A. Longer unknown strings give Keys.None.
             if (keyStr.Length == 1) {
-                return (Keys)Enum.ToObject(typeof(Keys), (byte)keyStr[0]);
+                return (Keys)Enum.ToObject(typeof(Keys), (byte)char.ToUpperInvariant(keyStr[0]));
             }
 
             return Keys.None;

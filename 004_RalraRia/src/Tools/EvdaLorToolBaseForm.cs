@@ -222,9 +222,9 @@ namespace RalraRia.Tools {
                 if (_appMenuSettingsMenuIndexOverride == -1) {
                     // The default position is two before the end. For example, 5 items give index
                     // 3, and a separator at 3 moves it to 4, so the new items go just before the
-                    // last item. The drop-down needs at least two items, or the index is negative.
-                    insertIndex = (_applicationMenu.Items[menuIndex] as ToolStripMenuItem).DropDownItems.Count - 2;
-                    if ((_applicationMenu.Items[menuIndex] as ToolStripMenuItem).DropDownItems[insertIndex] is ToolStripSeparator) {
+                    // last item. With fewer than two items the new items go first.
+                    insertIndex = Math.Max(0, (_applicationMenu.Items[menuIndex] as ToolStripMenuItem).DropDownItems.Count - 2);
+                    if (insertIndex < (_applicationMenu.Items[menuIndex] as ToolStripMenuItem).DropDownItems.Count && (_applicationMenu.Items[menuIndex] as ToolStripMenuItem).DropDownItems[insertIndex] is ToolStripSeparator) {
                         insertIndex++;
                     }
                 } else {
@@ -517,6 +517,7 @@ namespace RalraRia.Tools {
         protected sealed override void OnFormClosed(FormClosedEventArgs e) {
             _exiting = false;
             _running = false;
+            SystemEvents.SessionEnding -= SystemEvents_SessionEnding;
 
             // Releases the single-instance mutex, so a new copy can start once this window has
             // closed.

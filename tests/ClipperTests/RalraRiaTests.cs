@@ -134,14 +134,14 @@ namespace ClipperTests
 
         private class SingleTool : EvdaLorToolBaseForm
         {
-            public static readonly string Name = "RalraRiaSingle" + Guid.NewGuid().ToString("N");
+            public static readonly string SharedName = "RalraRiaSingle" + Guid.NewGuid().ToString("N");
 
             public SingleTool(bool allowMultipleInstances) : base(new EvdaLorToolSettings<DefaultToolSettings>(ToolName("single")))
             {
                 AllowMultipleInstances = allowMultipleInstances;
             }
 
-            public override string ApplicationName { get { return Name; } }
+            public override string ApplicationName { get { return SharedName; } }
         }
 
         [Fact]
